@@ -33,7 +33,7 @@ public static class Player
         }
     }
 
-    /// <summary>Builds a fresh scene and returns its controller's GameObject, awake but not started.</summary>
+    /// <summary>Builds a fresh scene, GameControler's or GameControler2's, and returns its controller's GameObject, awake but not started.</summary>
     public static GameObject Build(string scene)
     {
         Engine.Reset();
@@ -54,17 +54,45 @@ public static class Player
 
         var controller = new GameObject("##GameControler");
         controller.SetActive(false);
-        var loadingPlane = new GameObject("LoadingPlane");
-        loadingPlane.SetActive(false);
-        var control = controller.AddComponent<GameControler>();
-        control.MyCamera = camera;
-        control.ProFlareCamera = flareCamera;
-        control.LoadingPlane = loadingPlane;
-        control.UltimateOrbitCamera = orbit;
-        control.CamTargets = targets;
-        control.PartStars = stars;
+        if (scene == "GameControler2")
+        {
+            var control2 = controller.AddComponent<GameControler2>();
+            control2.MyCamera = camera;
+            control2.ProFlareCamera = flareCamera;
+            control2.UltimateOrbitCamera = orbit;
+            control2.CamTargets = targets;
+            control2.PartStars = stars;
+            control2.PartFog = new GameObject("PartFog").AddComponent<ParticleSystem>();
+            control2.SpaceShip = Blanks("SpaceShip", 4);
+            control2.SpacePlanets = Blanks("SpacePlanets", 4);
+            control2.SpacePlanets2 = Blanks("SpacePlanets2", 4);
+            control2.SpaceNebula = Blanks("SpaceNebula", 6);
+            control2.SpaceStar = Blanks("SpaceStar", 10);
+        }
+        else
+        {
+            var loadingPlane = new GameObject("LoadingPlane");
+            loadingPlane.SetActive(false);
+            var control = controller.AddComponent<GameControler>();
+            control.MyCamera = camera;
+            control.ProFlareCamera = flareCamera;
+            control.LoadingPlane = loadingPlane;
+            control.UltimateOrbitCamera = orbit;
+            control.CamTargets = targets;
+            control.PartStars = stars;
+        }
         controller.SetActive(true);
         return controller;
+    }
+
+    static GameObject[] Blanks(string name, int count)
+    {
+        return Enumerable.Range(0, count).Select(i =>
+        {
+            var blank = new GameObject(name + " " + i);
+            blank.SetActive(false);
+            return blank;
+        }).ToArray();
     }
 
     public static void Print()

@@ -113,6 +113,11 @@ void Awake()
         // will be destroyed by Unity.
         DontDestroyOnLoad(gameObject);
 
+        PP_SecurityCamera = MyCamera.GetComponent<Aubergine.PP_SecurityCamera>();
+        PP_Desaturate = MyCamera.GetComponent<Aubergine.PP_Desaturate>();
+        PP_LensCircle = MyCamera.GetComponent<Aubergine.PP_LensCircle>();
+        PP_Vignette = MyCamera.GetComponent<Aubergine.PP_Vignette>();
+        PP_SimpleBloom = MyCamera.GetComponent<Aubergine.PP_SimpleBloom>();
 }
 
 
@@ -265,9 +270,11 @@ void Awake()
 	{
 		if(opt == "0")
 		{
+		GameControler.SetRaycast(false);
 		}
 		if(opt == "1")
 		{
+		GameControler.SetRaycast(true);
 		}
 	}
 	
@@ -427,6 +434,10 @@ void Awake()
 	//=========
 	public void ShowNebula(string opt)
 	{
+		NebulaId = int.Parse(opt);
+			SetActiveRecursively(SpaceNebula[ int.Parse (CurrentNebula)].gameObject , false);
+			SetActiveRecursively(SpaceNebula[NebulaId].gameObject , true);    
+			CurrentNebula = NebulaId.ToString();
 	}
 	
 	//=========

@@ -4,32 +4,12 @@ using Aubergine;
 using UnityEngine;
 using Xunit;
 
-// The engine's state is static: the tests run one at a time, each on a fresh scene.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 /// <summary>Jobs 1-14: the GameControler scene as the player builds it, driven with SendMessage.</summary>
-public class GameControlerTests
+public class GameControlerTests : SceneTest
 {
-    readonly GameObject controller;
     readonly GameControler control;
-    readonly UltimateOrbitCamera orbit;
 
-    public GameControlerTests()
-    {
-        controller = Player.Build("GameControler");
-        control = controller.GetComponent<GameControler>();
-        orbit = control.UltimateOrbitCamera;
-        Engine.Frame();
-    }
-
-    static GameObject Find(string name) { return Engine.Objects.SingleOrDefault(o => o.name == name); }
-    void Send(string method, string value) { controller.SendMessage(method, value); }
-    T Effect<T>() where T : Behaviour { return control.MyCamera.GetComponent<T>(); }
-    string[] EffectsOn()
-    {
-        return new Behaviour[] { Effect<PP_SecurityCamera>(), Effect<PP_LensCircle>(), Effect<PP_Vignette>(), Effect<PP_SimpleBloom>(), Effect<PP_Desaturate>() }
-            .Where(e => e.enabled).Select(e => e.GetType().Name).ToArray();
-    }
+    public GameControlerTests() : base("GameControler") { control = controller.GetComponent<GameControler>(); }
 
     [Fact]
     public void StartUpBuildsTheSceneOnceWithItsSettings()
@@ -91,7 +71,7 @@ public class GameControlerTests
     [Fact]
     public void ShowNebulaPutsACopyOnTheSkyboxAndDestroysThePrevious()
     {
-        var skybox = control.MyCamera.GetComponent<Skybox>();
+        var skybox = mainCamera.GetComponent<Skybox>();
         Send("ShowNebula", "03");
         var first = skybox.material;
         Assert.Equal("SkyboxPurpleNebula_Material(Clone)", first.name);
@@ -150,7 +130,7 @@ public class GameControlerTests
         Assert.Equal(new[] { "PP_SecurityCamera" }, EffectsOn());
         Send("SetCamEffect", "06");
         Assert.Equal(new[] { "PP_Desaturate" }, EffectsOn());
-        Assert.Equal(0.5f, Effect<PP_Desaturate>().amount);
+        Assert.Equal(0.5f, mainCamera.GetComponent<PP_Desaturate>().amount);
         Send("SetCamEffect", "09");
         Assert.Empty(EffectsOn());
     }
@@ -192,12 +172,12 @@ public class GameControlerTests
     [Fact]
     public void SendTouchXYDragsTheOrbitUntilAFrameWithoutChange()
     {
-        var before = control.MyCamera.transform.rotation;
+        var before = mainCamera.transform.rotation;
         Send("SendTouchXY", "100,300");
         Send("SendTouchXY", "200,300");
         Engine.Frame();
         Assert.Equal((0.5f, 1f), (orbit.MdeltaPosition.x, orbit.autoRotateReverseValue));
-        Assert.NotEqual(before, control.MyCamera.transform.rotation);
+        Assert.NotEqual(before, mainCamera.transform.rotation);
         Engine.Frame();
         Assert.Equal(new Vector2(0, 0), orbit.MdeltaPosition);
     }
@@ -216,7 +196,7 @@ public class GameControlerTests
     {
         var flare = Find("06-TriSun(Clone)").GetComponent<ProFlare>();
         Assert.False(flare.RaycastPhysics);
-        control.MyCamera.transform.rotation = Quaternion.Euler(20, 120, 0);
+        mainCamera.transform.rotation = Quaternion.Euler(20, 120, 0);
         Engine.Frame();
         Assert.Equal((true, 0.02f), (flare.RaycastPhysics, Time.fixedDeltaTime));
         Engine.Frame();
