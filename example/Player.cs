@@ -6,6 +6,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using Aubergine;
+using ProFlares;
 using UnityEngine;
 
 public static class Player
@@ -46,11 +47,26 @@ public static class Player
         mainCamera.AddComponent<PP_Vignette>();
         mainCamera.AddComponent<PP_SimpleBloom>();
         var orbit = mainCamera.AddComponent<UltimateOrbitCamera>();
+        orbit.autoRotateOn = true;
+        orbit.autoRotateSpeed = 0.05f;
         var flareCamera = new GameObject("ProFlare Camera").AddComponent<Camera>();
         var targets = new[] { new GameObject("CamTarget near").transform, new GameObject("CamTarget far").transform };
         targets[0].position = new Vector3(100, 25, -300);
         targets[1].position = new Vector3(-70, 25, -550);
         var stars = new GameObject("PartStars").AddComponent<ParticleSystem>();
+        flareCamera.gameObject.AddComponent<CopyRotationValue>().target = mainCamera.transform;
+        var moonStart = new GameObject("Moon Start").transform;
+        moonStart.position = new Vector3(-300, 60, -600);
+        var moon = new GameObject("Moon");
+        moon.transform.position = moonStart.position;
+        moon.transform.rotation = Quaternion.Euler(0, 90, 0);
+        moon.AddComponent<SU_Moon>().Start_point = moonStart;
+        var body = new GameObject("Body");
+        body.transform.position = new Vector3(0, 100, -450);
+        body.AddComponent<Rigidbody>();
+        var pull = body.AddComponent<AddForceToTarget>();
+        pull.target = targets[0];
+        pull.force = 0.0005f;
 
         var controller = new GameObject("##GameControler");
         controller.SetActive(false);
@@ -65,6 +81,7 @@ public static class Player
             control2.PartFog = new GameObject("PartFog").AddComponent<ParticleSystem>();
             control2.SpaceShip = Blanks("SpaceShip", 4);
             control2.SpacePlanets = Blanks("SpacePlanets", 4);
+            foreach (var planet in control2.SpacePlanets) planet.AddComponent<SU_Planet>().planetRotation = new Vector3(0, 10, 0);
             control2.SpacePlanets2 = Blanks("SpacePlanets2", 4);
             control2.SpaceNebula = Blanks("SpaceNebula", 6);
             control2.SpaceStar = Blanks("SpaceStar", 10);
