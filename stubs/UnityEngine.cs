@@ -377,10 +377,10 @@ namespace UnityEngine
             for (float passed = 0; passed < seconds; passed += Frame()) { }
         }
 
-        static List<MonoBehaviour> Running(bool started)
+        static List<MonoBehaviour> Running(bool startedOnly)
         {
             return objects.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<MonoBehaviour>())
-                .Where(b => b.enabled && (b.started || !started)).ToList();
+                .Where(b => b.enabled && (b.started || !startedOnly)).ToList();
         }
 
         static void Send(string message)
