@@ -36,7 +36,7 @@ namespace UnityEngine
                 asset.name += "(Clone)";
                 return asset;
             }
-            var clone = new GameObject(source.name + "(Clone)", false) { activeSelf = source.activeSelf };
+            var clone = new GameObject(source.name + "(Clone)") { activeSelf = source.activeSelf };
             clone.components.Clear();
             foreach (var part in source.components)
             {
@@ -45,8 +45,6 @@ namespace UnityEngine
                 if (copy is MonoBehaviour behaviour) behaviour.awoken = behaviour.started = false;
                 clone.components.Add(copy);
             }
-            clone.inScene = true;
-            Engine.objects.Add(clone);
             if (clone.activeSelf) clone.Wake();
             return clone;
         }
