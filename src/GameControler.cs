@@ -108,11 +108,10 @@ public class GameControler : MonoBehaviour {
 		{
 			_cacheCamera.rotation = MyCamera.transform.rotation;
 
-			// Ratio of consecutive touch positions, not a pixel difference: moving from x=200 to
-			// x=220 gives 1-200/220 ≈ 0.09, so the same swipe moves the camera less near the right
-			// edge. A coordinate of exactly 0 divides by zero and yields infinity or NaN.
-			Delta.x = 1-Old_Touch_pos.x/Touch_pos.x;
-			Delta.y = 1-Old_Touch_pos.y/Touch_pos.y;
+			// The distance moved since the last frame as a share of the screen's width and height,
+			// so the same swipe moves the camera the same anywhere on the screen.
+			Delta.x = (Touch_pos.x-Old_Touch_pos.x)/Screen.width;
+			Delta.y = (Touch_pos.y-Old_Touch_pos.y)/Screen.height;
 			if(Delta.x>0 && UltimateOrbitCamera.autoRotateReverseValue==-1){UltimateOrbitCamera.autoRotateReverseValue = 1;}
 			if(Delta.x<0 && UltimateOrbitCamera.autoRotateReverseValue==1){UltimateOrbitCamera.autoRotateReverseValue = -1;}
 
@@ -155,7 +154,7 @@ public class GameControler : MonoBehaviour {
     {
 		if (opt==true) {
 			Time.fixedDeltaTime = 0.02f;
-			Time.maximumDeltaTime = 0.02f;
+			Time.maximumDeltaTime = 0.3333333f;
 			if (MyFlare){ 
 				FlareRaycast = true;
 				MyFlare.RaycastPhysics = true;
@@ -200,10 +199,8 @@ public class GameControler : MonoBehaviour {
         if (opt == "5"){ QualitySettings.vSyncCount = 0; Application.targetFrameRate = 50;FpsMultipier = 0.7f;}
         if (opt == "6"){ QualitySettings.vSyncCount = 0; Application.targetFrameRate = 60;FpsMultipier = 0.7f;}
         if (opt == "7"){ QualitySettings.vSyncCount = 1; Application.targetFrameRate = 60;FpsMultipier = 0.6f;}
-		// Multiplies the current zoom speed, so each call compounds: calling "5" twice gives 0.7 ×
-		// 0.7 = 0.49 of the earlier value. Unknown levels keep the previous multiplier and apply
-		// it again.
-		UltimateOrbitCamera.zoomSpeed = UltimateOrbitCamera.zoomSpeed * FpsMultipier;
+		// The same zoom speed as SetCamMove sets; unknown levels keep the previous multiplier.
+		UltimateOrbitCamera.zoomSpeed = 0.01f*FpsMultipier;
     }
 
    /// <summary>
@@ -476,8 +473,6 @@ public class GameControler : MonoBehaviour {
         float moveSpeed = float.Parse(opt, CultureInfo.InvariantCulture);
 		UltimateOrbitCamera.xSpeed = moveSpeed*FpsMultipier;
 		UltimateOrbitCamera.ySpeed = moveSpeed*FpsMultipier;
-		// Resets the zoom speed to an absolute value, undoing any compounding from earlier
-		// SetQLevel calls.
 		UltimateOrbitCamera.zoomSpeed = 0.01f*FpsMultipier;
 	}
 

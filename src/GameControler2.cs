@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Scene controller kept as a single persistent instance. Its commands arrive as string options,
@@ -143,10 +144,11 @@ void Awake()
 	{
        if (moving)
         {
-            // This is the relative change since the last frame. For example, x going from 200 to
-            // 250 gives 1 - 0.8 = 0.2, and its sign sets the auto-rotate direction.
-            Delta.x = 1 - (Old_Touch_pos.x / Touch_pos.x);
-            Delta.y = 1 - (Old_Touch_pos.y / Touch_pos.y);
+            // This is the distance moved since the last frame as a share of the screen. For example,
+            // x going from 200 to 250 on an 800 pixel wide screen gives 0.0625, and its sign sets the
+            // auto-rotate direction.
+            Delta.x = (Touch_pos.x - Old_Touch_pos.x) / Screen.width;
+            Delta.y = (Touch_pos.y - Old_Touch_pos.y) / Screen.height;
 			if(Delta.x > 0 && UltimateOrbitCamera.autoRotateReverseValue == -1)
 			{
 			UltimateOrbitCamera.autoRotateReverseValue = 1;				
@@ -258,11 +260,11 @@ void Awake()
 	{
 		if(opt == "0")//Low
 		{
-      		QualitySettings.masterTextureLimit = 0;
+      		QualitySettings.masterTextureLimit = 1;
 		}
 		if(opt == "1")//High
 		{
-      		QualitySettings.masterTextureLimit = 1;
+      		QualitySettings.masterTextureLimit = 0;
 		}
 	}
 	
@@ -363,7 +365,7 @@ void Awake()
 		string[] TouchXY = xy.Split(","[0]);
 		// Y is flipped against Screen.height to turn a top-origin position into Unity's
 		// bottom-origin screen space.
-		Touch_pos = new Vector2(float.Parse(TouchXY[0]), Screen.height - float.Parse(TouchXY[1]));
+		Touch_pos = new Vector2(float.Parse(TouchXY[0], CultureInfo.InvariantCulture), Screen.height - float.Parse(TouchXY[1], CultureInfo.InvariantCulture));
         if (!moving)
         {
             // A new swipe starts from its own first point, not from the last point of the previous
@@ -494,7 +496,7 @@ void Awake()
 //Rotation Speed
 	public void SetAutoRotate(string opt)
 	{
-		AutorotateSpeed = float.Parse(opt);
+		AutorotateSpeed = float.Parse(opt, CultureInfo.InvariantCulture);
 		UltimateOrbitCamera.autoRotateOn = true;
 		// The speed is scaled by the multiplier in effect at the time of this call.
 		UltimateOrbitCamera.autoRotateSpeed = AutorotateSpeed * FpsMultipier;	
@@ -504,7 +506,7 @@ void Awake()
 //CAM Speed
 	public void SetCamMove(string opt)
 	{
-		float FACam = float.Parse(opt);
+		float FACam = float.Parse(opt, CultureInfo.InvariantCulture);
 		UltimateOrbitCamera.xSpeed = FACam * FpsMultipier;
 		UltimateOrbitCamera.ySpeed = FACam * FpsMultipier;		
 		// Zoom speed uses a fixed base and ignores opt.

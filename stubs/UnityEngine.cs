@@ -277,6 +277,7 @@ namespace UnityEngine
 
     public static class Screen
     {
+        public static int width { get { return 800; } }
         public static int height { get { return 600; } }
     }
 

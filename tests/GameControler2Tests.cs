@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Aubergine;
 using UnityEngine;
@@ -43,13 +44,20 @@ public class GameControler2Tests : SceneTest
         Send("SetCamMove", "2");
         Assert.Equal(1.45f, orbit.autoRotateSpeed, 4);
         Assert.Equal(2.9f, orbit.xSpeed, 4);
-        Send("SetQTex", "1");
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        Send("SetAutoRotate", "0.5");
+        CultureInfo.CurrentCulture = culture;
+        Assert.Equal(0.725f, orbit.autoRotateSpeed, 4);
+        Send("SetQTex", "0");
         Assert.Equal(1, QualitySettings.masterTextureLimit);
+        Send("SetQTex", "1");
+        Assert.Equal(0, QualitySettings.masterTextureLimit);
 
         Send("SendTouchXY", "150,300");
         Send("SendTouchXY", "300,300");
         Engine.Frame();
-        Assert.Equal((0.5f, 1f), (orbit.MdeltaPosition.x, orbit.autoRotateReverseValue));
+        Assert.Equal((0.1875f, 1f), (orbit.MdeltaPosition.x, orbit.autoRotateReverseValue));
         Send("SetCamActive", "no");
         Assert.Equal((false, 0f), (mainCamera.GetComponent<Camera>().enabled, Time.timeScale));
     }

@@ -140,7 +140,7 @@ public class GameControlerTests : SceneTest
     {
         Send("SetQLevel", "3");
         Assert.Equal((40, 0), (Application.targetFrameRate, QualitySettings.vSyncCount));
-        Assert.Equal(0.007f * 0.87f, orbit.zoomSpeed, 5);
+        Assert.Equal(0.0087f, orbit.zoomSpeed, 5);
         Send("SetAutoRotate", "0.1");
         Send("SetCamMove", "2");
         Assert.Equal(0.087f, orbit.autoRotateSpeed, 4);
@@ -176,10 +176,16 @@ public class GameControlerTests : SceneTest
         Send("SendTouchXY", "100,300");
         Send("SendTouchXY", "200,300");
         Engine.Frame();
-        Assert.Equal((0.5f, 1f), (orbit.MdeltaPosition.x, orbit.autoRotateReverseValue));
+        Assert.Equal((0.125f, 1f), (orbit.MdeltaPosition.x, orbit.autoRotateReverseValue));
         Assert.NotEqual(before, mainCamera.transform.rotation);
         Engine.Frame();
         Assert.Equal(new Vector2(0, 0), orbit.MdeltaPosition);
+
+        Send("SendTouchXY", "100,300");
+        Send("SendTouchXY", "0,600");
+        Engine.Frame();
+        Assert.Equal(new Vector2(-0.125f, -0.5f), orbit.MdeltaPosition);
+        Assert.False(float.IsNaN(mainCamera.transform.rotation.w));
     }
 
     [Fact]
