@@ -404,8 +404,8 @@ void Awake()
 		// opt must be a valid index. An invalid one throws after the current ship is already
 		// hidden, and CurrentShip stays unchanged.
 		ShipId = int.Parse(opt);
-			SetActiveRecursively(SpaceShip[ int.Parse (CurrentShip)].gameObject , false);
-			SetActiveRecursively(SpaceShip[ShipId].gameObject , true);    
+			SetActiveRecursively(SpaceShip[ int.Parse (CurrentShip)] , false);
+			SetActiveRecursively(SpaceShip[ShipId] , true);    
 			CurrentShip = ShipId.ToString();
 	}
 	
@@ -415,8 +415,8 @@ void Awake()
 	public void ShowPlanets(string opt)
 	{
 		PlanetId = int.Parse(opt);
-			SetActiveRecursively(SpacePlanets[ int.Parse (CurrentPlanet)].gameObject , false);
-			SetActiveRecursively(SpacePlanets[PlanetId].gameObject , true);    
+			SetActiveRecursively(SpacePlanets[ int.Parse (CurrentPlanet)] , false);
+			SetActiveRecursively(SpacePlanets[PlanetId] , true);    
 			CurrentPlanet = PlanetId.ToString();
 	}
 	
@@ -426,8 +426,8 @@ void Awake()
 	public void ShowPlanets2(string opt)
 	{
 		PlanetId2 = int.Parse(opt);
-			SetActiveRecursively(SpacePlanets2[ int.Parse (CurrentPlanet2)].gameObject , false);
-			SetActiveRecursively(SpacePlanets2[PlanetId2].gameObject , true);    
+			SetActiveRecursively(SpacePlanets2[ int.Parse (CurrentPlanet2)] , false);
+			SetActiveRecursively(SpacePlanets2[PlanetId2] , true);    
 			CurrentPlanet2 = PlanetId2.ToString();
 	}	
 	
@@ -437,8 +437,8 @@ void Awake()
 	public void ShowNebula(string opt)
 	{
 		NebulaId = int.Parse(opt);
-			SetActiveRecursively(SpaceNebula[ int.Parse (CurrentNebula)].gameObject , false);
-			SetActiveRecursively(SpaceNebula[NebulaId].gameObject , true);    
+			SetActiveRecursively(SpaceNebula[ int.Parse (CurrentNebula)] , false);
+			SetActiveRecursively(SpaceNebula[NebulaId] , true);    
 			CurrentNebula = NebulaId.ToString();
 	}
 	
@@ -448,8 +448,8 @@ void Awake()
 	public void ShowStar(string opt)
 	{
 		StarId = int.Parse(opt);
-			SetActiveRecursively(SpaceStar[ int.Parse (CurrentStar)].gameObject , false);
-			SetActiveRecursively(SpaceStar[StarId].gameObject , true);    
+			SetActiveRecursively(SpaceStar[ int.Parse (CurrentStar)] , false);
+			SetActiveRecursively(SpaceStar[StarId] , true);    
 			CurrentStar = StarId.ToString();
 	}
 	

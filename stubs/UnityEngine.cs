@@ -89,7 +89,6 @@ namespace UnityEngine
             if (inScene) Engine.objects.Add(this);
         }
 
-        public GameObject gameObject { get { return this; } }
         public Transform transform { get { return (Transform)components[0]; } }
 
         public void SetActive(bool value)
