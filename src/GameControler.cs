@@ -211,20 +211,20 @@ public class GameControler : MonoBehaviour {
    {
 	   string[] digits = swipe.Split(',');
 
-	   if(digits[0].ToString()=="0"){
+	   if(digits[0]=="0"){
 			UltimateOrbitCamera.autoRotateReverse = false;
 	   }
-	   if(digits[0].ToString()=="1"){
+	   if(digits[0]=="1"){
 			UltimateOrbitCamera.autoRotateReverse = true;
 	   }
 
 	   // Strict comparisons keep the distance inside minCAM and maxCAM: with defaults 75 and 150
 	   // and step 25, only 100 and 125 are reachable.
-	   if(digits[1].ToString()=="0" && UltimateOrbitCamera.distance-step>minCAM){
+	   if(digits[1]=="0" && UltimateOrbitCamera.distance-step>minCAM){
 			UltimateOrbitCamera.minDistance -= step;
 			UltimateOrbitCamera.maxDistance = UltimateOrbitCamera.minDistance;
        }
-	   if(digits[1].ToString()=="1" && UltimateOrbitCamera.distance+step<maxCAM){
+	   if(digits[1]=="1" && UltimateOrbitCamera.distance+step<maxCAM){
 			UltimateOrbitCamera.minDistance += step;
 			UltimateOrbitCamera.maxDistance = UltimateOrbitCamera.minDistance;
 	   }

@@ -289,22 +289,22 @@ void Awake()
 		string[] TouchXY = swipe.Split(","[0]);
 		
 		//Set rotation direction
-		if(TouchXY[0].ToString() == "0")
+		if(TouchXY[0] == "0")
 		{
 		UltimateOrbitCamera.autoRotateReverse = false;
 		}
-		if(TouchXY[0].ToString() == "1")
+		if(TouchXY[0] == "1")
 		{
 		UltimateOrbitCamera.autoRotateReverse = true;
 		}
 		
 		//Zoom in or out
-		if(TouchXY[1].ToString() == "0" && UltimateOrbitCamera.distance - step > minCAM)
+		if(TouchXY[1] == "0" && UltimateOrbitCamera.distance - step > minCAM)
 		{
 		UltimateOrbitCamera.minDistance = UltimateOrbitCamera.minDistance - step;
 		UltimateOrbitCamera.maxDistance = UltimateOrbitCamera.minDistance;			
 		}
-		if(TouchXY[1].ToString() == "1" && UltimateOrbitCamera.distance + step < maxCAM)
+		if(TouchXY[1] == "1" && UltimateOrbitCamera.distance + step < maxCAM)
 		{
 		UltimateOrbitCamera.minDistance = UltimateOrbitCamera.minDistance + step;
 		UltimateOrbitCamera.maxDistance = UltimateOrbitCamera.minDistance;
