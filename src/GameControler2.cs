@@ -286,25 +286,25 @@ void Awake()
 	/// </summary>
 	public void MoveCamera(string swipe)
 	{
-		string[] TouchXY = swipe.Split(","[0]);
+		string[] digits = swipe.Split(","[0]);
 		
 		//Set rotation direction
-		if(TouchXY[0] == "0")
+		if(digits[0] == "0")
 		{
 		UltimateOrbitCamera.autoRotateReverse = false;
 		}
-		if(TouchXY[0] == "1")
+		if(digits[0] == "1")
 		{
 		UltimateOrbitCamera.autoRotateReverse = true;
 		}
 		
 		//Zoom in or out
-		if(TouchXY[1] == "0" && UltimateOrbitCamera.distance - step > minCAM)
+		if(digits[1] == "0" && UltimateOrbitCamera.distance - step > minCAM)
 		{
 		UltimateOrbitCamera.minDistance = UltimateOrbitCamera.minDistance - step;
 		UltimateOrbitCamera.maxDistance = UltimateOrbitCamera.minDistance;			
 		}
-		if(TouchXY[1] == "1" && UltimateOrbitCamera.distance + step < maxCAM)
+		if(digits[1] == "1" && UltimateOrbitCamera.distance + step < maxCAM)
 		{
 		UltimateOrbitCamera.minDistance = UltimateOrbitCamera.minDistance + step;
 		UltimateOrbitCamera.maxDistance = UltimateOrbitCamera.minDistance;
@@ -506,9 +506,9 @@ void Awake()
 //CAM Speed
 	public void SetCamMove(string opt)
 	{
-		float FACam = float.Parse(opt, CultureInfo.InvariantCulture);
-		UltimateOrbitCamera.xSpeed = FACam * FpsMultipier;
-		UltimateOrbitCamera.ySpeed = FACam * FpsMultipier;		
+		float moveSpeed = float.Parse(opt, CultureInfo.InvariantCulture);
+		UltimateOrbitCamera.xSpeed = moveSpeed * FpsMultipier;
+		UltimateOrbitCamera.ySpeed = moveSpeed * FpsMultipier;		
 		// Zoom speed uses a fixed base and ignores opt.
 		UltimateOrbitCamera.zoomSpeed = 0.01f * FpsMultipier;
 	}	
