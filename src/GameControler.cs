@@ -119,8 +119,8 @@ public class GameControler : MonoBehaviour {
 			Old_Touch_pos = Touch_pos;
 			// A frame with no change in either axis ends the drag; the next SendTouchXY then
 			// restarts from its own position instead of jumping from the last one.
-			if(Delta.x == 0 && Delta.y == 0){moving = false;UltimateOrbitCamera.MdeltaPosition.y=0;UltimateOrbitCamera.MdeltaPosition.y=0;}
-		}else{UltimateOrbitCamera.MdeltaPosition.y=0;UltimateOrbitCamera.MdeltaPosition.y=0;}
+			if(Delta.x == 0 && Delta.y == 0){moving = false;UltimateOrbitCamera.MdeltaPosition.x=0;UltimateOrbitCamera.MdeltaPosition.y=0;}
+		}else{UltimateOrbitCamera.MdeltaPosition.x=0;UltimateOrbitCamera.MdeltaPosition.y=0;}
 
         // These are quaternion components, not angles, so the thresholds below lie in the range 0
         // to 1 after taking the absolute value.
