@@ -228,7 +228,7 @@ void Awake()
 		{
 		 QualitySettings.vSyncCount = 0;
 		 Application.targetFrameRate= 35;
-		 FpsMultipier = 1.0f;;
+		 FpsMultipier = 1.0f;
 		}
 		if(opt == "3")
 		{
